@@ -10,7 +10,7 @@ namespace RoutingServiceElbetix
 {
     public class RESTServiceCaller
     {
-        public R GetPostResponse<T, R>(string BaseUrl, string resource, T bodyPost, bool sendToken)
+        public R GetPostResponse<T, R>(string BaseUrl, string resource, T bodyPost, bool sendToken = true)
         {
             R response = default(R);
             try
@@ -32,7 +32,7 @@ namespace RoutingServiceElbetix
             return response;
         }
 
-        public string GetPostResponse<T>(string BaseUrl, string resource, T bodyPost, bool sendToken)
+        public string GetPostResponse<T>(string BaseUrl, string resource, T bodyPost, bool sendToken = true)
         {
             IRestResponse Response = null;
             string output = string.Empty;

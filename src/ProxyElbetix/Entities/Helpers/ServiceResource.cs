@@ -229,6 +229,19 @@ namespace ProxyElbetix.Entities.Helpers
 
             }
         }
+
+        /// <summary>
+        /// UDI to pesos conversion rate. Its reply's root object is RespuestaWsCCConsultaValorUDI,
+        /// with the rate in ValorUDI.
+        /// </summary>
+        public static string wsCCConsultaValorUDI
+        {
+            get
+            {
+                return "/Indicadores/IndicadoresService/WsCCConsultaValorUDI";
+
+            }
+        }
         
     }
 }

@@ -1,13 +1,13 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RoutingServiceElbetix
+namespace ProxyElbetix.Entities.Helpers
 {
     /// <summary>
     /// WCF data contract. The lowercase member names are the serialized names.
     /// </summary>
     [DataContract]
-    public class Credentials
+    public class TokenCredentials
     {
         [DataMember]
         public String user { get; set; }

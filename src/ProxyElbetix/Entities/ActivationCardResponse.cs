@@ -1,0 +1,10 @@
+namespace ProxyElbetix.Entities
+{
+    /// <summary>
+    /// Wrapper whose property name matches the backend's root object.
+    /// </summary>
+    public class ActivationCardResponse
+    {
+        public RespuestaWsCCActivacionTarjeta RespuestaWsCCActivacionTarjeta { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ProxyElbetix.Entities
+{
+    public class Motivos
+    {
+        public List<MotivosCollection> MotivosCollection { get; set; }
+    }
+}
