@@ -13,6 +13,7 @@ namespace RoutingServiceElbetix
     {
         CallerJSON _callerJson = new CallerJSON();
 
+        [OperationContract]
         [WebGet(UriTemplate = "GetToken")]
         public string GetToken()
         {
@@ -30,6 +31,7 @@ namespace RoutingServiceElbetix
             return strAccessToken;
         }
 
+        [OperationContract]
         [WebGet(UriTemplate = "GetTokenByFactory")]
         public string GetTokenByFactory()
         {
@@ -50,6 +52,7 @@ namespace RoutingServiceElbetix
 
         }
 
+        [OperationContract]
         [WebGet(UriTemplate = "GetTokenByWebClient")]
         public string GetTokenByWebClient()
         {
@@ -71,6 +74,7 @@ namespace RoutingServiceElbetix
         }
 
 
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json, UriTemplate = "GetTokenByRestSharp")]
         public string GetTokenByRestSharp()
         {

@@ -70,6 +70,7 @@ namespace RoutingServiceElbetix
         /// Retrieves the current session Token
         /// </summary>
         /// <returns>Json String with .Token and .Status</returns>
+        [OperationContract]
         [WebGet(ResponseFormat = WebMessageFormat.Json, UriTemplate = "GetToken")]
         public string GetToken()
         {
@@ -91,6 +92,7 @@ namespace RoutingServiceElbetix
         #region Post Calls
 
         #region ConvertUDIs
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConvertUDIs")]
         /// <summary>
         /// Coverts UDIs to Pesos
@@ -129,6 +131,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region AuthPhaseOne
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "AuthPhaseOne")]
         /// <summary>
         /// 1.2.1 (FISA) Service
@@ -195,6 +198,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetAuthQuestions
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "GetAuthQuestions")]
         /// <summary>
         /// 1.2.2 Service (FISA)
@@ -229,6 +233,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetCustomerInfo
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "GetCustomerInfo")]
         /// <summary>
         /// 1.2.2.1 (FISA) Service
@@ -317,6 +322,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region ValidateCustomerAnswer
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ValidateCustomerAnswer")]
         /// <summary>
         /// 1.2.2.2 (FISA) Service
@@ -379,6 +385,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetGeneralCustomerInfo
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "GetGeneralCustomerInfo")]
         /// <summary>
         /// 4 (FISA) Service
@@ -417,6 +424,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetBalanceShaftAccount
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaSaldoCuentaEje")]
         /// <summary>
         /// 1.2.3 (FISA) Service (CORE: 1190)
@@ -453,6 +461,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetInfoProducts
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ObtieneInformacionProductosCliente")]
         /// <summary>
         /// 4 (FISA) Service
@@ -518,6 +527,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetAccountInfo
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaInformacionCuentaEje")]
         /// <summary>
         /// 3.1 (FISA) 
@@ -560,6 +570,7 @@ namespace RoutingServiceElbetix
             return response;
         }
 
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaInformacionCuentaEjeString")]
         /// <summary>
         /// 3.1 (FISA) 
@@ -591,6 +602,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetTransactions
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaTransacciones")]
         /// <summary>
         /// 3.2 (FISA) 
@@ -655,6 +667,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region ActivateCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ActivacionTarjeta")]
         /// <summary>
         /// 1.4.1 (FISA) 
@@ -690,6 +703,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetReasonsBlockUnblockCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "MotivoBloqueoDesbloqueoTarjeta")]
         /// <summary>
         /// 1.5.1 (FISA) 
@@ -725,6 +739,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region BlockCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "BloqueoTarjeta")]
         /// <summary>
         /// 1.6.1 (FISA) 
@@ -798,6 +813,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region UnblockCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "DesBloqueoTarjeta")]
         /// <summary>
         /// 1.7.1 (FISA)
@@ -849,6 +865,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetPINShipment
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaEnvioNIP")]
         /// <summary>
         /// 1.8.2 PIN Shipment Query (FISA)
@@ -884,6 +901,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetCardShipment
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ConsultaEnvioTarjeta")]
         /// <summary>
         /// 1.9.2 Card Shipment Query (FISA)
@@ -919,6 +937,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region GetReasonsCancellationCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "MotivoCancelacionTarjeta")]
         /// <summary>
         /// 1.10.1 (FISA)
@@ -954,6 +973,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region OrderNIP
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "OrdenarNIP")]
         /// <summary>
         /// 1.15.1 (FISA)
@@ -1009,6 +1029,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region ReportLostCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ReporteRoboExtravio")]
         /// <summary>
         /// 1.16.1 (FISA)
@@ -1086,6 +1107,7 @@ namespace RoutingServiceElbetix
         #region Card & PIN Cancellation and Replacement
 
         #region CancelAndRepositionCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "ReposicionTarjeta")]
         /// <summary>
         /// 1.17.1 (FISA)
@@ -1159,6 +1181,7 @@ namespace RoutingServiceElbetix
         #endregion
 
         #region OnlyRepositioningCard
+        [OperationContract]
         [WebInvoke(ResponseFormat = WebMessageFormat.Json, RequestFormat = WebMessageFormat.Json, UriTemplate = "SoloReposicionTarjeta")]
         /// <summary>
         /// 1.18.1 (FISA)
