@@ -1,6 +1,7 @@
 // The host's part, which IIS plays in production: it serves Routing at <base>Routing.svc and
 // Router at <base>Router.svc, reading its appSettings from App.config.
 using System;
+using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading;
 using RoutingServiceElbetix;
@@ -24,6 +25,8 @@ namespace SelfHost
             };
             foreach (var host in hosts)
             {
+                // Exact keeps the listener on the address given, not on every interface.
+                host.AddServiceEndpoint(host.Description.ServiceType, new WebHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, "");
                 host.Open();
                 Console.WriteLine("Listening on " + host.BaseAddresses[0]);
             }
