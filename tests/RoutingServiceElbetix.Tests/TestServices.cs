@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using Backend;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,17 +11,36 @@ using Xunit;
 namespace RoutingServiceElbetix.Tests
 {
     /// <summary>
-    /// Starts, once per test run, the backend stand-in on 127.0.0.1:18090 (as App.config names it)
-    /// and the self-host's Routing and Router on 127.0.0.1:18080.
+    /// Starts, once per test run, the backend stand-in on 127.0.0.1:18090 (as App.config names it),
+    /// the self-host's Routing and Router on 127.0.0.1:18080 and, in an application domain of its
+    /// own that reads Simulation.config, a second self-host in simulation mode on 127.0.0.1:18081.
     /// </summary>
     public static class TestServices
     {
         public const string BaseAddress = "http://127.0.0.1:18080/";
+        public const string SimulationAddress = "http://127.0.0.1:18081/";
 
         static TestServices()
         {
             new BackendServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "backend-data.json")).Start("http://127.0.0.1:18090/");
             SelfHost.Program.Open(BaseAddress);
+            var setup = new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Simulation.config")
+            };
+            AppDomain.CreateDomain("Simulation", null, setup).DoCallBack(SimulationHost.Open);
+        }
+
+        /// <summary>
+        /// Apart from TestServices, whose static constructor must not run in the simulation domain.
+        /// </summary>
+        private static class SimulationHost
+        {
+            public static void Open()
+            {
+                SelfHost.Program.Open(SimulationAddress);
+            }
         }
 
         public static void Start()
@@ -28,14 +48,15 @@ namespace RoutingServiceElbetix.Tests
         }
 
         /// <summary>
-        /// Posts the JSON body to the service and returns the reply's text.
+        /// Posts the JSON body, written with ' for ", to the Routing operation and returns the
+        /// reply's root object.
         /// </summary>
-        public static string Post(string route, string json)
+        public static JToken Post(string operation, string json, string baseAddress = BaseAddress)
         {
             using (var client = new HttpClient())
             {
-                var reply = client.PostAsync(BaseAddress + route, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-                return reply.Content.ReadAsStringAsync().Result;
+                var reply = client.PostAsync(baseAddress + "Routing.svc/" + operation, new StringContent(json.Replace('\'', '"'), Encoding.UTF8, "application/json")).Result;
+                return JToken.Parse(reply.Content.ReadAsStringAsync().Result);
             }
         }
     }
