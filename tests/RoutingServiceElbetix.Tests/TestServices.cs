@@ -13,7 +13,8 @@ namespace RoutingServiceElbetix.Tests
     /// <summary>
     /// Starts, once per test run, the backend stand-in on 127.0.0.1:18090 (as App.config names it),
     /// the self-host's Routing and Router on 127.0.0.1:18080 and, in an application domain of its
-    /// own that reads Simulation.config, a second self-host in simulation mode on 127.0.0.1:18081.
+    /// own that reads Simulation.config, a second self-host in simulation mode on 127.0.0.1:18081, whose backend address has no
+    /// backend behind it.
     /// </summary>
     public static class TestServices
     {
