@@ -953,10 +953,10 @@ namespace RoutingServiceElbetix
 
                 if (_callerJson.ValidateSession(SessionStatus.Stored))
                 {
-                    response = this._callerJson.GetPostResponse<ReasonCancellationRequest, ReasonCancellationResponse>(ServiceResource.BaseURL, ServiceResource.wsCCDesbloqueoTarjeta, data);
+                    response = this._callerJson.GetPostResponse<ReasonCancellationRequest, ReasonCancellationResponse>(ServiceResource.BaseURL, ServiceResource.wsCCMotivoCancelacionTarjeta, data);
                     if (response.RespuestaWsCCMotivoCancelacionTarjeta.Resultado == WS_RESULT_RETRY)
                     {
-                        response = this.RetryCall<ReasonCancellationRequest, ReasonCancellationResponse>(data, ServiceResource.wsCCDesbloqueoTarjeta);
+                        response = this.RetryCall<ReasonCancellationRequest, ReasonCancellationResponse>(data, ServiceResource.wsCCMotivoCancelacionTarjeta);
                     }
                 }
 
