@@ -394,14 +394,6 @@ namespace MqCenCore
             Log("tab " + tab + " ordered: " + string.Join(", ", fieldIDs));
         }
 
-        /// <summary>
-        /// The IDs of the tab's fields, in their order.
-        /// </summary>
-        public int[] InTab(int tab)
-        {
-            return Fields.Where(f => f.Tab == tab).OrderBy(f => f.Order).Select(f => f.Field.ID).ToArray();
-        }
-
         private void Log(string text)
         {
             MqEventLog.LogInformation("View " + _view.ID + ": " + text);
