@@ -286,7 +286,6 @@ namespace MqCenCore
 
         public enum RequiredStateChoices
         {
-            ValueNotRequired = 0,
             ValueRequired = 1
         }
     }
@@ -492,7 +491,6 @@ namespace MqCenCore
     {
         public enum SecurityType
         {
-            SupportUser = 1,
             SupportCustomer = 2,
             PortalCustomer = 3
         }

@@ -7,10 +7,5 @@ namespace ProxyElbetix.Entities.Helpers
     {
         public int status { get; set; }
         public string token { get; set; }
-
-        public override string ToString()
-        {
-            return "status: " + status;
-        }
     }
 }
