@@ -75,16 +75,25 @@ namespace Backend
                 string path = context.Request.Url.AbsolutePath.Trim('/');
                 string op = path.Substring(path.LastIndexOf('/') + 1);
                 string reply = null;
-                if (context.Request.HttpMethod == "POST" && path == "Token/TokenService")
+                int status = 404;
+                try
                 {
-                    reply = IssueToken(JObject.Parse(body)).ToString(Formatting.None);
+                    if (context.Request.HttpMethod == "POST" && path == "Token/TokenService")
+                    {
+                        reply = IssueToken(JObject.Parse(body)).ToString(Formatting.None);
+                    }
+                    else if (context.Request.HttpMethod == "POST" && op.StartsWith("WsCC"))
+                    {
+                        reply = Answer(op.Substring(4), context.Request.Headers["token"], body);
+                    }
+                    status = reply == null ? 404 : 200;
                 }
-                else if (context.Request.HttpMethod == "POST" && op.StartsWith("WsCC"))
+                catch (JsonException)
                 {
-                    reply = Answer(op.Substring(4), context.Request.Headers["token"], body);
+                    status = 400;
                 }
-                Console.WriteLine(context.Request.HttpMethod + " /" + path + " " + body + " -> " + reply);
-                context.Response.StatusCode = reply == null ? 404 : 200;
+                Console.WriteLine(context.Request.HttpMethod + " /" + path + " " + body + " -> " + status + " " + reply);
+                context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json; charset=utf-8";
                 byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
