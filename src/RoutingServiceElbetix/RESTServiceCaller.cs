@@ -56,7 +56,7 @@ namespace RoutingServiceElbetix
                 if (Response.StatusCode == HttpStatusCode.OK)
                 {
                     output = Response.Content;
-                    MqEventLog.LogInformation(String.Format("{0}.GetPostResponse Response OK:\n{1}", nameof(RESTServiceCaller), output));
+                    MqEventLog.LogInformation(String.Format("{0}.GetPostResponse Response OK:\n{1}", nameof(RESTServiceCaller), sendToken ? output : "(token reply not logged)"));
                 }
                 else
                 {
