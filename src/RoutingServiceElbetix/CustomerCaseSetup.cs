@@ -454,7 +454,7 @@ namespace RoutingServiceElbetix
             if (view != null)
             {
 
-                foreach (VNQuery qryCopyFrom in view.Queries)
+                foreach (VNQuery qryCopyFrom in view.Queries.ToList())
                 {
                     if (qryCopyFrom != null)
                     {

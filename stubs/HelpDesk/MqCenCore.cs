@@ -401,19 +401,11 @@ namespace MqCenCore
 
     public class WebView
     {
-        private readonly List<VNQuery> _queries = new List<VNQuery>();
-
         public int ID { get; private set; }
         public string Name { get; private set; }
         public WebViewFieldsMgr FieldsMgr { get; private set; }
 
-        /// <summary>
-        /// A copy of the view's queries, so the view may gain queries while a caller reads them.
-        /// </summary>
-        public List<VNQuery> Queries
-        {
-            get { return new List<VNQuery>(_queries); }
-        }
+        public List<VNQuery> Queries { get; } = new List<VNQuery>();
 
         internal WebView(int id, string name, FieldCollection projectFields)
         {
@@ -424,13 +416,13 @@ namespace MqCenCore
 
         public void Add(VNQuery query)
         {
-            _queries.Add(query);
+            Queries.Add(query);
             MqEventLog.LogInformation("View " + ID + ": query [" + query.Name + "] added");
         }
 
         internal void Remove(VNQuery query)
         {
-            _queries.Remove(query);
+            Queries.Remove(query);
         }
     }
 
