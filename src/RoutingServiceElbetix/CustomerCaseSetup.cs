@@ -254,12 +254,12 @@ namespace RoutingServiceElbetix
                     if (f != null)
                     {
                         createField = view.FieldsMgr.GetField(f);
-                        // When the duplicate is not yet in the view it is added, but createField
-                        // stays null, so the read-only attributes are applied only when an
-                        // existing view field was found.
+                        // When the duplicate is not yet in the view it is added, then read back, so
+                        // the read-only attributes are applied on the first run too.
                         if (createField == null)
                         {
                             view.FieldsMgr.AddAndSave(f);
+                            createField = view.FieldsMgr.GetField(f);
                         }
 
                         if (createField != null)
@@ -283,6 +283,7 @@ namespace RoutingServiceElbetix
                         if (createField == null)
                         {
                             view.FieldsMgr.AddAndSave(f2);
+                            createField = view.FieldsMgr.GetField(f2);
                         }
                         if (createField != null)
                         {
@@ -304,6 +305,7 @@ namespace RoutingServiceElbetix
                         if (createField == null)
                         {
                             view.FieldsMgr.AddAndSave(f3);
+                            createField = view.FieldsMgr.GetField(f3);
                         }
                         if (createField != null)
                         {
@@ -324,6 +326,7 @@ namespace RoutingServiceElbetix
                         if (createField == null)
                         {
                             view.FieldsMgr.AddAndSave(f4);
+                            createField = view.FieldsMgr.GetField(f4);
                         }
                         if (createField != null)
                         {

@@ -17,8 +17,13 @@ namespace RoutingServiceElbetix.Tests
         public void Setup_ConfiguresTheProject_AndASecondRunAddsNoQueryTwice()
         {
             var setup = new CustomerCaseSetup(_project);
+            var view5 = _project.WebViews.Find(v => v.ID == 5).FieldsMgr;
+            // As on a first run, whichever test ran Setup before: no duplicate in the bottom tab yet.
+            view5.Fields.RemoveAll(f => f.Tab == 45);
 
             setup.Setup();
+            var readOnlyDuplicates = view5.Fields.Where(f => new[] { 890, 888, 829, 882 }.Contains(f.Field.SourceID));
+            Assert.Equal(new[] { "yes", "yes", "yes", "yes" }, readOnlyDuplicates.Select(f => f.Attributes[FieldAttribute.AttributeTypeEnum.ReadOnly]));
             setup.Setup();
 
             Assert.Contains("Ejecutivo de Relación o Promotor", _project.Fields.GetField(CustomerCase.DtsFields.Medio_de_Recepcion).ChoiceValues.Select(c => c.Name));
@@ -28,7 +33,6 @@ namespace RoutingServiceElbetix.Tests
             Assert.Equal(new[] { "Promoción Nortia", "Nortia GDL", "Seguridad Nortia", "Back Office Nortia" }, new[] { 18, 10010, 10014, 10015 }.Select(id => RolesMgr.Names[id]));
             Assert.Equal(new[] { 31, 22, 20 }, _project.FieldsManager.Definitions[CustomerCase.DtsFields.Cause_CallCenterBottom.ID]);
 
-            var view5 = _project.WebViews.Find(v => v.ID == 5).FieldsMgr;
             Assert.Null(view5.GetField(CustomerCase.DtsFields.Description_NonMonetaryClaim));
             Assert.Null(view5.GetField(CustomerCase.DtsFields.Description_NonMonetaryClarification));
             Assert.Equal(24, view5.GetField(CustomerCase.DtsFields.Attachments).Tab);
