@@ -1173,6 +1173,7 @@ namespace RoutingServiceElbetix
             catch (Exception ex)
             {
                 MqEventLog.LogError(ex);
+                throw;
             }
 
 
@@ -1299,6 +1300,7 @@ namespace RoutingServiceElbetix
             catch (Exception ex)
             {
                 MqEventLog.LogError(ex);
+                throw;
             }
 
 

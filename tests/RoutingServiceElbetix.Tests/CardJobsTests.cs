@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -148,6 +151,17 @@ namespace RoutingServiceElbetix.Tests
         {
             AssertResult("0003", "El motivo 09 no existe.", Post("ReposicionTarjeta", "{'numeroDeCuenta':'4000888899990000','idMotivoCancelacionTarjeta':'9'}", "RespuestaWsCCReposicionTarjeta"));
             AssertResult("1", "El campo idMotivoCancelacionTarjeta debe ser numérico.", Post("ReposicionTarjeta", "{'numeroDeCuenta':'4000888899990000','idMotivoCancelacionTarjeta':'x'}", "RespuestaWsCCReposicionTarjeta"));
+        }
+
+        [Fact]
+        public void ReposicionTarjeta_WithoutABackendSession_AnswersAFault()
+        {
+            using (var client = new HttpClient())
+            {
+                var body = new StringContent("{\"numeroDeCuenta\":\"4000888899990000\",\"idMotivoCancelacionTarjeta\":\"3\"}", Encoding.UTF8, "application/json");
+
+                Assert.Equal(HttpStatusCode.InternalServerError, client.PostAsync(TestServices.SimulationAddress + "Routing.svc/ReposicionTarjeta", body).Result.StatusCode);
+            }
         }
 
         [Fact]
