@@ -233,8 +233,8 @@ namespace RoutingServiceElbetix
                     view.FieldsMgr.SetOrder(new[] { CustomerCase.DtsFields.Attachments.ID }, (int)Tabs.Bitácora, true);
 
                     WebViewField createField = null;
-                    List<int> vewFieldOrder = new List<int>();
-                    vewFieldOrder.Add(CustomerCase.DtsFields.Cause_CallCenterBottom.ID);
+                    List<int> viewFieldOrder = new List<int>();
+                    viewFieldOrder.Add(CustomerCase.DtsFields.Cause_CallCenterBottom.ID);
                     createField = view.FieldsMgr.GetField(CustomerCase.DtsFields.Cause_CallCenterBottom);
                     if (createField != null)
                     {
@@ -247,7 +247,7 @@ namespace RoutingServiceElbetix
                     Field dupField = view.FieldsMgr.AddDuplicateInTab(CustomerCase.DtsFields.Description, (int)Tabs.CallCenter_Bottom);
                     if (dupField != null)
                     {
-                        vewFieldOrder.Add(dupField.ID);
+                        viewFieldOrder.Add(dupField.ID);
                     }
 
                     Field f = view.FieldsMgr.AddDuplicateInTab(CustomerCase.DtsFields.ActivityLog, (int)Tabs.CallCenter_Bottom);
@@ -269,7 +269,7 @@ namespace RoutingServiceElbetix
                         }
                         // The duplicate's ID is queued for ordering even when the read-only
                         // attributes were skipped.
-                        vewFieldOrder.Add(f.ID);
+                        viewFieldOrder.Add(f.ID);
                     }
                     else
                     {
@@ -290,7 +290,7 @@ namespace RoutingServiceElbetix
                             createField.Attributes.SetValue(FieldAttribute.AttributeTypeEnum.ReadOnly, "yes");
                             createField.Attributes.SetValue(FieldAttribute.AttributeTypeEnum.PagetplValue, "MemoRO.htmpl");
                         }
-                        vewFieldOrder.Add(f2.ID);
+                        viewFieldOrder.Add(f2.ID);
                     }
                     else
                     {
@@ -311,7 +311,7 @@ namespace RoutingServiceElbetix
                         {
                             createField.Attributes.SetValue(FieldAttribute.AttributeTypeEnum.ReadOnly, "yes");
                         }
-                        vewFieldOrder.Add(f3.ID);
+                        viewFieldOrder.Add(f3.ID);
                     }
                     else
                     {
@@ -333,7 +333,7 @@ namespace RoutingServiceElbetix
                             createField.Attributes.SetValue(FieldAttribute.AttributeTypeEnum.ReadOnly, "yes");
                             createField.Attributes.SetValue(FieldAttribute.AttributeTypeEnum.PagetplValue, "MemoRO.htmpl");
                         }
-                        vewFieldOrder.Add(f4.ID);
+                        viewFieldOrder.Add(f4.ID);
                     }
                     else
                     {
@@ -342,7 +342,7 @@ namespace RoutingServiceElbetix
 
                     // The order is applied only once, after every duplicate has been queued. A
                     // duplicate that failed is simply missing from the order.
-                    view.FieldsMgr.SetOrder(vewFieldOrder.ToArray(), (int)Tabs.CallCenter_Bottom, true);
+                    view.FieldsMgr.SetOrder(viewFieldOrder.ToArray(), (int)Tabs.CallCenter_Bottom, true);
                 }
                 else
                 {
@@ -467,41 +467,39 @@ namespace RoutingServiceElbetix
                         s += "\nChecking if a new query should be created derived from: " + qryCopyFrom.Caption;
                         if (string.IsNullOrEmpty(caption))
                         {
+                            s += "\nCreating a query derived from: [" + qryCopyFrom.Caption + "]. Checking if it doesn't exist already...";
+                            var nameForQuery = qryCopyFrom.Caption + suffixCaption;
+                            if (this._project.Queries.Get(nameForQuery) == null)
                             {
-                                s += "\nCreating a query derived from: [" + qryCopyFrom.Caption + "]. Checking if it doesn't exist already...";
-                                var nameForQuery = qryCopyFrom.Caption + suffixCaption;
-                                if (this._project.Queries.Get(nameForQuery) == null)
-                                {
-                                    s += "\nCreating a new query named: [" + nameForQuery + "].";
-                                    var qryNew = new VNQuery();
-                                    qryNew.ID = this._project.Queries.GetNextID();
-                                    qryNew.Name = nameForQuery;
-                                    qryNew.Caption = nameForQuery;
-                                    // The conditions are cloned, so appending the filter leaves
-                                    // the source query unchanged.
-                                    qryNew.ConditionExpressions = qryCopyFrom.ConditionExpressions.Clone();
+                                s += "\nCreating a new query named: [" + nameForQuery + "].";
+                                var qryNew = new VNQuery();
+                                qryNew.ID = this._project.Queries.GetNextID();
+                                qryNew.Name = nameForQuery;
+                                qryNew.Caption = nameForQuery;
+                                // The conditions are cloned, so appending the filter leaves
+                                // the source query unchanged.
+                                qryNew.ConditionExpressions = qryCopyFrom.ConditionExpressions.Clone();
 
-                                    // With a null filter, nothing is saved or added to the view,
-                                    // even though the name was found to be free.
-                                    if (additionalFilter != null)
-                                    {
-                                        qryNew.ConditionExpressions.Append(additionalFilter, "And");
-                                        s += " with conditions: [" + qryNew.ConditionExpressions.Print() + "].";
-                                        qryNew.AddToDB(this._project);
-                                        view.Add(qryNew);
-                                    }
-
-                                }
-                                else
+                                // With a null filter, nothing is saved or added to the view,
+                                // even though the name was found to be free.
+                                if (additionalFilter != null)
                                 {
-                                    s += "\nThe query exists already [" + nameForQuery + "].";
+                                    qryNew.ConditionExpressions.Append(additionalFilter, "And");
+                                    s += " with conditions: [" + qryNew.ConditionExpressions.Print() + "].";
+                                    qryNew.AddToDB(this._project);
+                                    view.Add(qryNew);
                                 }
+
+                            }
+                            else
+                            {
+                                s += "\nThe query exists already [" + nameForQuery + "].";
                             }
                         }
                     }
                 }
                 // The whole trace goes out as one log entry at the end.
-                MqEventLog.LogInformation(s, (MqEventLog.EventLogLevel)1);
+                MqEventLog.LogInformation(s, MqEventLog.EventLogLevel.Info);
             }
         }
 
