@@ -489,7 +489,6 @@ namespace RoutingServiceElbetix
                 }
                 else
                 {
-                    SampleCustomer sampleCustomer = new SampleCustomer();
                     response = new CustomerInfoProductsResponse();
                     RespuestaWsCCObtieneInformacionProductosCliente responseProducts = new RespuestaWsCCObtieneInformacionProductosCliente();
 
@@ -1054,7 +1053,7 @@ namespace RoutingServiceElbetix
 
                     //Cancel Card
                     cancellationResponse = this.CancelCard(new CancellationCardRequest(data));
-                    if (Convert.ToInt32(cancellationResponse.RespuestaWsCCCancelacionTarjeta.Resultado) == Convert.ToInt32("0"))
+                    if (Convert.ToInt32(cancellationResponse.RespuestaWsCCCancelacionTarjeta.Resultado) == Convert.ToInt32(WS_RESULT_NO_ERR))
                     {
                         MqEventLog.LogInformation("Routing.ReportLostCard, Card Cancelled OK.", MqEventLog.EventLogLevel.Debug);
 
@@ -1288,7 +1287,7 @@ namespace RoutingServiceElbetix
                             Resultado = WS_RESULT_GENERAL_ERR,
                             MensajeResultado = validationResult.Messages
                         }
-                    }; ;
+                    };
                 }
 
 
