@@ -74,14 +74,14 @@ namespace RoutingServiceElbetix
 
         public bool ValidateSession(SessionStatus status)
         {
-            ResponseToken RT = null;
+            ResponseToken responseToken = null;
             bool toReturn = false;
             try
             {
                 MqEventLog.LogInformation(String.Format("{0}.ValidateSession Starting Status:\n{1}", nameof(RESTServiceCaller), status.ToString()));
                 if (status == SessionStatus.Expired)
                 {
-                    toReturn = SetSessionToken(ref RT);
+                    toReturn = SetSessionToken(ref responseToken);
                 }
                 else if (SessionResources.Token != null)
                 {
@@ -89,7 +89,7 @@ namespace RoutingServiceElbetix
                 }
                 else
                 {
-                    toReturn = SetSessionToken(ref RT);
+                    toReturn = SetSessionToken(ref responseToken);
                 }
 
             }
@@ -112,7 +112,6 @@ namespace RoutingServiceElbetix
                 MqEventLog.LogInformation(String.Format("{0}.SetSessionToken Response:\n{1}", nameof(RESTServiceCaller), response.ToString()));
                 if (response.status == 0)
                 {
-                    SessionResources.Token = string.Empty;
                     SessionResources.Token = response.token;
                     return true;
                 }
