@@ -128,12 +128,10 @@ namespace RoutingServiceElbetix
 
                 MqUtilsNET.MqEventLog.LogInformation("Customer.AddToDB, Adding it to the DB: [" + customer.FullName + "], ExternalID:" + customer.ExternalCustomerID);
 
-                var rec = new MqCenCore.DtsRecord(this._session, this._usersProject, 0);
-                // Returns the ID produced by CreateNew. The rec instance above is not used for
-                // this.
+                // Returns the ID produced by CreateNew.
                 return MqCenCore.DtsRecord.CreateNew(this._usersProject, fv);
             }
-            MqUtilsNET.MqEventLog.LogInformation("ScheduledTask.AddToDB, Task [" + customer.FullName + "] already exists, ExternalID:" + customer.ExternalCustomerID);
+            MqUtilsNET.MqEventLog.LogInformation("Customer.AddToDB, Customer [" + customer.FullName + "] already exists, ExternalID:" + customer.ExternalCustomerID);
             return -5555;
         }
     }
