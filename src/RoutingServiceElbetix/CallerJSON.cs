@@ -79,7 +79,7 @@ namespace RoutingServiceElbetix
             IRestResponse response = null;
             try
             {
-                MqEventLog.LogError($"On GetResponseRESTSharp");        
+                MqEventLog.LogError("On GetResponseRESTSharp");        
 
                 // A new client is created on each call, based on the configured base address.
                 var restClient = new RestClient(ServiceResource.BaseURL);
@@ -94,7 +94,7 @@ namespace RoutingServiceElbetix
 
                 });
 
-                MqEventLog.LogError($"Before restClient.Execute");        
+                MqEventLog.LogError("Before restClient.Execute");        
 
                 // RestSharp usually reports HTTP and transport errors on the response object
                 // rather than throwing.

@@ -38,8 +38,7 @@ namespace ProxyElbetix.Entities
             foreach (var item in TransaccionesCollection)
             {
                 item.Monto = Convert.ToDecimal(item.Monto).ToString("C2", System.Globalization.CultureInfo.CurrentCulture);
-                var Fecha = Convert.ToDateTime(item.Fecha);
-                item.Fecha = Fecha.ToString("dd/MM/yyyy HH:mm:ss");
+                item.Fecha = Convert.ToDateTime(item.Fecha).ToString("dd/MM/yyyy HH:mm:ss");
             }
         }
     }
